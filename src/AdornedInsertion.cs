@@ -41,7 +41,9 @@ namespace EvdaZa
                     RemoveAdorner();
                     ShowAdorner(isShow);
                 }
-                insertionAdorner.InvalidateVisual();
+                // Nothing is recreated when isShow is false or the new container is null.
+                if (insertionAdorner != null)
+                    insertionAdorner.InvalidateVisual();
             }
         }
 

@@ -123,7 +123,7 @@ namespace EvdaZa
         [SuppressMessage("Microsoft.Naming", "CA1704:IdentifiersShouldBeSpelledCorrectly", Justification = "Use same terms as File.Copy", MessageId = "dest")]
         public static void Copy(String sourceFileName, String destFileName, Boolean overwrite)
         {
-            // Three attempts. A copy that still fails is only traced, so the caller gets no error.
+            // Three attempts. The error of a copy that still fails is traced and thrown again.
             var repeatCount = 0;
             while (true)
             {
@@ -137,7 +137,7 @@ namespace EvdaZa
                     MHStackTrace.Instance.Trace(e);
                     repeatCount++;
                     if (repeatCount >= 3)
-                        return;
+                        throw;
                     else
                         Thread.Sleep(100);
                 }

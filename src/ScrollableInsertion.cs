@@ -201,7 +201,7 @@ namespace EvdaZa
                 {
                     try
                     {
-                        Size size = VirtualizingGroupingItemsPanel.GetItemSize(targetItemsControl);
+                        Size size = VirtualizingGroupingItemsPanel.GetItemSize(targetElement);
                         itemSize = size.IsEmpty || size.Width == 0 || size.Height == 0 ? defaultItemSize : size;
                     }
                     catch (InvalidOperationException)
@@ -212,8 +212,15 @@ namespace EvdaZa
                 }
                 else if (targetItemContainer is IGroupHost)
                 {
-                    Size size = VirtualizingGroupingItemsPanel.GetItemSize(targetItemsControl);
-                    itemSize = size.IsEmpty || size.Width == 0 || size.Height == 0 ? defaultItemSize : size;
+                    try
+                    {
+                        Size size = VirtualizingGroupingItemsPanel.GetItemSize(targetElement);
+                        itemSize = size.IsEmpty || size.Width == 0 || size.Height == 0 ? defaultItemSize : size;
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        itemSize = defaultItemSize;
+                    }
                     isInFirstHalf = true;
                 }
                 else

@@ -23,12 +23,12 @@ namespace EvdaZa
         }
 
         /// <summary>
-        /// Gets the item size of the items panel of the items control.
+        /// Gets the item size of the items panel of the items control or items host.
         /// </summary>
-        /// <param name="itemsControl">The items control; null gives Size.Empty.</param>
+        /// <param name="itemsControl">The items control or items host; null gives Size.Empty.</param>
         /// <returns>Returns the ItemSize of the items panel.</returns>
         /// <exception cref="InvalidOperationException">The items panel is not a VirtualizingGroupingItemsPanel.</exception>
-        public static Size GetItemSize(ItemsControl itemsControl)
+        public static Size GetItemSize(FrameworkElement itemsControl)
         {
             if (itemsControl == null)
                 return Size.Empty;
