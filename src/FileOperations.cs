@@ -82,8 +82,7 @@ namespace EvdaZa
             {
                 try
                 {
-                    var result = OpenFile(fileName, mode, access, share);
-                    return result;
+                    return OpenFile(fileName, mode, access, share);
                 }
                 catch (Exception e)
                 {
@@ -254,7 +253,7 @@ namespace EvdaZa
                 return IsLocalFileReadOnly(uri.LocalPath);
             }
 
-            var theardFunc = new ThreadStart(() =>
+            var threadStart = new ThreadStart(() =>
                     {
                         var accessor = Ellemex.Framework.SmmBasics.UriAccessFactory.OpenUriAs<NMDataServicesLib.INMDSDirEntryBasicInfo>(uri);
                         if (accessor != null)
@@ -271,9 +270,9 @@ namespace EvdaZa
                     });
 
             // Move to another thread
-            var theard = new Thread(theardFunc);
-            theard.Start();
-            theard.Join();
+            var thread = new Thread(threadStart);
+            thread.Start();
+            thread.Join();
 
             return isReadOnly;
         }
