@@ -194,7 +194,7 @@ namespace EvdaZa
                 autoScrollVelocity = (Point)targetElement.GetValue(DragDropHelper.AutoScrollVelocityProperty);
 
                 Size? itemSize = null;
-                Double mouseCoord, controlSize, itemSize2, halfSize, multValue;
+                Double mouseCoord, controlSize, itemExtent, edgeBand, multValue;
                 // For group containers the item size comes from the panel, with a 70x70 fallback
                 // when it is empty, zero or cannot be read.
                 if (targetItemContainer is GroupItem)
@@ -242,42 +242,42 @@ namespace EvdaZa
                 {
                     mouseCoord = e.GetPosition(targetElement).Y;
                     controlSize = targetElement.ActualHeight;
-                    itemSize2 = itemSize != null ? itemSize.Value.Height - 1 : targetItemContainer.ActualHeight - 1;
+                    itemExtent = itemSize != null ? itemSize.Value.Height - 1 : targetItemContainer.ActualHeight - 1;
                 }
                 else
                 {
                     mouseCoord = e.GetPosition(targetElement).X;
                     controlSize = targetElement.ActualWidth;
-                    itemSize2 = itemSize != null ? itemSize.Value.Width - 1 : targetItemContainer.ActualWidth - 1;
+                    itemExtent = itemSize != null ? itemSize.Value.Width - 1 : targetItemContainer.ActualWidth - 1;
                 }
 
                 // The edge band is one item size minus 1, but never more than a third of the
                 // control. Example: an item 71 high in a control 150 high gives min(70, 50) = 50.
-                halfSize = itemSize2;
+                edgeBand = itemExtent;
 
-                if (halfSize > controlSize / 3)
-                    halfSize = (controlSize / 3);
+                if (edgeBand > controlSize / 3)
+                    edgeBand = (controlSize / 3);
 
                 multValue = orientation.IsOrientationSet(DragDropOrientations.HorizontalScroll) ? autoScrollVelocity.X : autoScrollVelocity.Y;
                 // Speed grows linearly with depth into the band. Example: velocity Y 1 and item
                 // size 70 with the cursor at Y 10 give -5 * (70 - 10) = -300.
                 multValue *= 5;
 
-                if (mouseCoord < halfSize)
+                if (mouseCoord < edgeBand)
                 {
                     // mouse above
                     if (orientation.IsOrientationSet(DragDropOrientations.HorizontalScroll))
-                        scrollVector.X = -multValue * (itemSize2 - mouseCoord);
+                        scrollVector.X = -multValue * (itemExtent - mouseCoord);
                     else
-                        scrollVector.Y = -multValue * (itemSize2 - mouseCoord);
+                        scrollVector.Y = -multValue * (itemExtent - mouseCoord);
                 }
-                else if ((controlSize - halfSize) < mouseCoord)
+                else if ((controlSize - edgeBand) < mouseCoord)
                 {
                     // mouse bellow
                     if (orientation.IsOrientationSet(DragDropOrientations.HorizontalScroll))
-                        scrollVector.X = multValue * (mouseCoord - (controlSize - itemSize2));
+                        scrollVector.X = multValue * (mouseCoord - (controlSize - itemExtent));
                     else
-                        scrollVector.Y = multValue * (mouseCoord - (controlSize - itemSize2));
+                        scrollVector.Y = multValue * (mouseCoord - (controlSize - itemExtent));
                 }
             }
             else
