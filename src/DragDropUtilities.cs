@@ -151,19 +151,19 @@ namespace EvdaZa
 
             // Copied to a list before enumerating, and uses the same early stop as the
             // ItemsControl overload.
-            foreach (var m in itemsHost.ItemContainers.OfType<FrameworkElement>().ToList())
+            foreach (var itemContainer in itemsHost.ItemContainers.OfType<FrameworkElement>().ToList())
             {
-                Point ItemContainerCenter = new Point(m.Margin.Left + m.ActualWidth * 0.5,
-                                                      m.Margin.Top + m.ActualHeight * 0.5);
+                Point ItemContainerCenter = new Point(itemContainer.Margin.Left + itemContainer.ActualWidth * 0.5,
+                                                      itemContainer.Margin.Top + itemContainer.ActualHeight * 0.5);
 
-                Point DragDropObjectCenter = e.GetPosition(m);
+                Point DragDropObjectCenter = e.GetPosition(itemContainer);
 
                 Vector diff = ItemContainerCenter - DragDropObjectCenter;
 
                 if (diff.Length < currentOverlapDistance)
                 {
                     currentOverlapDistance = diff.Length;
-                    next_closest_item_container = m;
+                    next_closest_item_container = itemContainer;
                 }
                 else if (next_closest_item_container != null)
                     break; // stop
