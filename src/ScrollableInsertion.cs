@@ -197,20 +197,7 @@ namespace EvdaZa
                 Double mouseCoord, controlSize, itemExtent, edgeBand, multValue;
                 // For group containers the item size comes from the panel, with a 70x70 fallback
                 // when it is empty, zero or cannot be read.
-                if (targetItemContainer is GroupItem)
-                {
-                    try
-                    {
-                        Size size = VirtualizingGroupingItemsPanel.GetItemSize(targetElement);
-                        itemSize = size.IsEmpty || size.Width == 0 || size.Height == 0 ? defaultItemSize : size;
-                    }
-                    catch (InvalidOperationException)
-                    {
-                        itemSize = defaultItemSize;
-                    }
-                    isInFirstHalf = true;
-                }
-                else if (targetItemContainer is IGroupHost)
+                if (targetItemContainer is GroupItem || targetItemContainer is IGroupHost)
                 {
                     try
                     {
